@@ -12,7 +12,6 @@ using Renmevik.KeywordFilterLibrary;
 using Microsoft.JSInterop;
 using Microsoft.Extensions.Localization;
 using static Renmevik.KeywordFilterLibrary.KeywordFilterView;
-using static KeywordFilterBlazor.LanguageModel;
 
 namespace KeywordFilterBlazor.Pages
 {
@@ -190,7 +189,7 @@ namespace KeywordFilterBlazor.Pages
             // With NewInit from the last context, the reply names the target kind; otherwise it is
             // sent back in the init-data shape.
             if (m_newInit)
-                json = JsonSerializer.Serialize(KeywordFilterSelected.Create(m_isForDocument? KeywordFilterSelected.TargetEnum.Document: KeywordFilterSelected.TargetEnum.Segments, docKeywords, segKeywords, documentLogic, segmentLogic, m_newInit));
+                json = JsonSerializer.Serialize(KeywordFilterSelected.Create(m_isForDocument? KeywordFilterSelected.TargetEnum.Document: KeywordFilterSelected.TargetEnum.Segment, docKeywords, segKeywords, documentLogic, segmentLogic, m_newInit));
             else
                 json = JsonSerializer.Serialize(KeywordFilterInitData.Create(docKeywords, segKeywords, documentLogic, segmentLogic, m_newInit));
 
@@ -212,7 +211,8 @@ namespace KeywordFilterBlazor.Pages
 
         private void VMHasChanged()
         {
-            StateHasChanged();
+            // Models change on the dispatcher's Task.Run threads too, so the render is marshalled.
+            InvokeAsync(StateHasChanged);
         }
 
         /// <summary>
@@ -236,6 +236,8 @@ namespace KeywordFilterBlazor.Pages
             ParentReceiverDispatcher.Instance.OnKindChanged += ProcessKindChanged;
             DrillDownModel.OnMainStateChanged += ViewModelStateHasChanged;
             CheckboxModel.OnMainStateChanged += ViewModelStateHasChanged;
+            DrillDownModel.OnChanged += VMHasChanged;
+            CheckboxModel.OnChanged += VMHasChanged;
         }
         /// <summary>
         /// The dispatcher is a shared instance, so handlers must be detached on dispose or it keeps
@@ -250,6 +252,8 @@ namespace KeywordFilterBlazor.Pages
             ParentReceiverDispatcher.Instance.OnKindChanged -= ProcessKindChanged;
             DrillDownModel.OnMainStateChanged -= ViewModelStateHasChanged;
             CheckboxModel.OnMainStateChanged -= ViewModelStateHasChanged;
+            DrillDownModel.OnChanged -= VMHasChanged;
+            CheckboxModel.OnChanged -= VMHasChanged;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

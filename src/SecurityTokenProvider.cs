@@ -1,0 +1,9 @@
+using Renmevik.ViewModel.KeywordFilter;
+
+namespace KeywordFilterBlazor
+{
+    public class SecurityTokenProvider : ISecurityTokenProvider
+    {
+        public Guid Token { get; set; }
+    }
+}
