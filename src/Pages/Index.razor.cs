@@ -149,9 +149,9 @@ namespace KeywordFilterBlazor.Pages
         {
             m_isForDocument = msg.IsForDoc;
             IKeywordFilterService.LogicEnum logic = m_isForDocument ? m_selectedContext.DocLogic : m_selectedContext.SegLogic;
-            PageEnum? openPage = null;
+            PageEnum? openPage = keywordFilterView.CurrentOpenedPage;
             // The tab follows whichever default logic matches the stored logic for the new kind;
-            // if neither matches, the current tab stays open.
+            // if neither matches, the current tab stays open and is redrawn for the new kind.
             if (logic == FilterDrillDown.DEFAULT_LOGIC)
                 openPage = PageEnum.documentFilter;
             else if (logic == FilterCheckBox.DEFAULT_LOGIC)

@@ -255,11 +255,16 @@ public sealed class IndexTests : IDisposable
 
         await Post(ChangeKindMsg.TYPE_MARK, new ChangeKindMsg { IsForDoc = false });
         cut.WaitForAssertion(() => Assert.Equal(["Chair", "Guest"], Texts(cut, "label")));
-        Assert.True(Service<IKeywordFilterService>().ForSegment);
+        Button(cut, "Logic: Or").Click();
 
         await Post(ChangeKindMsg.TYPE_MARK, new ChangeKindMsg { IsForDoc = true });
         cut.WaitForAssertion(() => Assert.Equal(["Finance", "Health", "Age<30"], Texts(cut, ".kfb-keyword")));
         Assert.Equal((1L, 7L, false), (m_web.Requests.Last().ChannelId, m_web.Requests.Last().CollectionId, m_web.Requests.Last().ForSegment));
+
+        // And, the stored segment logic, matches neither page: the drill-down stays, with segment keywords.
+        await Post(ChangeKindMsg.TYPE_MARK, new ChangeKindMsg { IsForDoc = false });
+        cut.WaitForAssertion(() => Assert.Equal(["Chair", "Guest"], Texts(cut, ".kfb-keyword")));
+        Assert.True(m_web.Requests.Last().ForSegment);
     }
 
     [Fact]
