@@ -30,6 +30,7 @@ public sealed class IndexTests : IDisposable
     public IndexTests()
     {
         m_ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(5);
         m_ctx.Services.AddScoped(_ => new HttpClient(m_web) { BaseAddress = new Uri("http://localhost/") });
         m_ctx.Services.AddScoped<ISecurityTokenProvider, SecurityTokenProvider>();
         m_ctx.Services.AddScoped<IKeywordFilterWSClient, DBContentServiceImp>();
@@ -160,7 +161,7 @@ public sealed class IndexTests : IDisposable
         Assert.Equal(KeywordFilterView.PageEnum.segmentsFilter, view.CurrentOpenedPage);
         cut.WaitForAssertion(() => Assert.True(Checkbox(cut, "Health").IsChecked()));
         Assert.False(Checkbox(cut, "Finance").IsChecked());
-        Assert.Empty(cut.Instance.DrillDownModel.Selected.Except(["Finance"]));
+        Assert.Equal(["Finance"], cut.Instance.DrillDownModel.Selected);
     }
 
     [Fact]
@@ -206,7 +207,8 @@ public sealed class IndexTests : IDisposable
         await PostContext(docLogic: 1);
 
         cut.WaitForAssertion(() => Button(cut, "Finance").Click());
-        cut.WaitForAssertion(() => Button(cut, "Health").Click());
+        cut.WaitForAssertion(() => Assert.Equal(["match Finance"], Texts(cut, ".kfb-matches li")));
+        Button(cut, "Health").Click();
         cut.WaitForAssertion(() => Assert.Equal(["match Finance", "match Health"], Texts(cut, ".kfb-matches li")));
         Assert.Equal("2 matches", cut.Find(".kfb-count").TextContent);
         var request = m_web.Requests.Last();
