@@ -70,9 +70,17 @@ namespace KeywordFilterBlazor
 
             var nav_man = host.Services.GetRequiredService<NavigationManager>();
             // The culture is set from "lang" before RunAsync so components start with it; an
-            // unknown culture name throws here and stops startup.
+            // unknown culture name falls back to English, as a missing one does.
             var url_params = new URLParameters(nav_man.ToAbsoluteUri(nav_man.Uri));
-            var culture_info = new System.Globalization.CultureInfo(url_params.Language);
+            System.Globalization.CultureInfo culture_info;
+            try
+            {
+                culture_info = new System.Globalization.CultureInfo(url_params.Language);
+            }
+            catch (System.Globalization.CultureNotFoundException)
+            {
+                culture_info = new System.Globalization.CultureInfo("en");
+            }
             // The defaults cover threads created later, including those used by Task.Run in the
             // dispatcher.
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture_info;
