@@ -122,13 +122,13 @@ namespace KeywordFilterBlazor
                 EncodeStringArray(segKeywords, decoder);
             }
 
-            // NewInit is not copied into the result, so it serializes as false.
             return new KeywordFilterInitData
             {
                 SelectedDocList = docKeywords,
                 SelectedSegList = segKeywords,
                 DocumentLogic = docLogic,
                 SegmentLogic = segLogic,
+                NewInit = newInit,
             };
         }
     }
