@@ -17,7 +17,7 @@ namespace KeywordFilterBlazor
         public event Action<ChannelIdMsg>? OnChannelIdMsg;
         public event Action<SecurityTokenMsg>? OnSecurityTokenMsg;
         public event Action<JsonDataMsg>? OnContextMsg;
-        public event Action<ChangeKeywordMsg>? OnKeywordChanged;
+        public event Func<ChangeKeywordMsg, Task>? OnKeywordChanged;
         public event Action<ChangeKindMsg>? OnKindChanged;
         private ParentReceiverDispatcher() {}
 
@@ -77,7 +77,7 @@ namespace KeywordFilterBlazor
                         System.Text.Json.JsonSerializer.Deserialize<ChangeKeywordMsg>(msg.Data);
                     if (OnKeywordChanged != null)
                     {
-                        await Task.Run(() => { OnKeywordChanged?.Invoke(change_msg); });
+                        await Task.Run(() => OnKeywordChanged.Invoke(change_msg));
                     }
                     else
                     {

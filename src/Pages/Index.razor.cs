@@ -130,14 +130,14 @@ namespace KeywordFilterBlazor.Pages
             m_service.ChangeSecurityToken(newToken);
         }
 
-        public void ProcessKeywordChanged(ChangeKeywordMsg msg)
+        public async Task ProcessKeywordChanged(ChangeKeywordMsg msg)
         {
             // Keyword changes go only to the model of the open page; with no page open they are
             // dropped.
             switch (keywordFilterView.CurrentOpenedPage)
             {
                 case PageEnum.documentFilter:
-                    DrillDownModel.SelectKeywordsAsync(msg.Keywords, msg.ReplaceKeywords);
+                    await DrillDownModel.SelectKeywordsAsync(msg.Keywords, msg.ReplaceKeywords);
                     break;
                 case PageEnum.segmentsFilter:
                     CheckboxModel.SelectKeywords(msg.Keywords, msg.ReplaceKeywords);
