@@ -77,7 +77,7 @@ namespace KeywordFilterBlazor
                         System.Text.Json.JsonSerializer.Deserialize<ChangeKeywordMsg>(msg.Data);
                     if (OnKeywordChanged != null)
                     {
-                        await Task.Run(() => OnKeywordChanged.Invoke(change_msg));
+                        await Task.Run(() => OnKeywordChanged?.Invoke(change_msg) ?? Task.CompletedTask);
                     }
                     else
                     {
