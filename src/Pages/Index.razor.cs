@@ -69,7 +69,7 @@ namespace KeywordFilterBlazor.Pages
         public void ProcessContextChanged(JsonDataMsg msg)
         {
 
-            KeywordFilterInitData data = JsonSerializer.Deserialize<KeywordFilterInitData>(msg.JsonData) as KeywordFilterInitData;
+            KeywordFilterInitData data = JsonSerializer.Deserialize<KeywordFilterInitData>(msg.JsonData);
             data.ProcessKeywords(null);
             m_newInit = data.NewInit;
             m_service.SearchFilterSource = data.SearchFilterSource;
@@ -259,9 +259,9 @@ namespace KeywordFilterBlazor.Pages
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<KeywordFilterView>(0);
-            builder.AddAttribute(1, "DrillDownModel", (IKeywordFilter)DrillDownModel);
-            builder.AddAttribute(2, "CheckboxModel", (IKeywordFilter)CheckboxModel);
-            builder.AddAttribute(3, "ParentMessenger", (IParentMessenger)this);
+            builder.AddAttribute(1, "DrillDownModel", DrillDownModel);
+            builder.AddAttribute(2, "CheckboxModel", CheckboxModel);
+            builder.AddAttribute(3, "ParentMessenger", this);
             // keywordFilterView is set only after the first render; the handlers that use it
             // assume a context or kind message arrives after that.
             builder.AddComponentReferenceCapture(4, value => keywordFilterView = (KeywordFilterView)value);
