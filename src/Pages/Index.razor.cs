@@ -83,10 +83,10 @@ namespace KeywordFilterBlazor.Pages
             if (!m_isInit)
             {
                 // On first context only, the tab is chosen from the logic of the current kind:
-                // logic 1 opens the drill-down page and gets the active starting keywords, any
+                // the drill-down's logic opens its page and gets the active starting keywords, any
                 // other value opens the checkbox page. The other model is still seeded but not as
                 // active.
-                if (m_isForDocument ? data.DocumentLogic == 1 : data.SegmentLogic == 1)
+                if (m_isForDocument ? data.DocumentLogic == (ushort)FilterDrillDown.DEFAULT_LOGIC : data.SegmentLogic == (ushort)FilterDrillDown.DEFAULT_LOGIC)
                 {
                     DrillDownModel.SetStartingKeywords(data.SelectedDocList, data.SelectedSegList, true, false);
                     CheckboxModel.SetStartingKeywords(data.SelectedDocList, data.SelectedSegList,false, false);
