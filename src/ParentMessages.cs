@@ -34,8 +34,7 @@ namespace KeywordFilterBlazor
         {
             try
             {
-                var temp_guid = (string.IsNullOrEmpty(MarshalledToken)) ? Guid.Empty : Guid.Parse(MarshalledToken);
-                return temp_guid;
+                return string.IsNullOrEmpty(MarshalledToken) ? Guid.Empty : Guid.Parse(MarshalledToken);
             }
             catch (Exception)
             {
@@ -47,7 +46,8 @@ namespace KeywordFilterBlazor
     /// <summary>
     /// message consumed that contains a context.  When the body of the
     /// message is deserialized, it contains a string that we'll deserialize
-    /// into a Context with Newtonesoft.Json.  The context is used later by Load.
+    /// into a KeywordFilterInitData with System.Text.Json.  The context is used later by
+    /// Index.ProcessContextChanged.
     /// </summary>
     public class JsonDataMsg
     {
