@@ -75,9 +75,8 @@ namespace KeywordFilterBlazor.Pages
             m_service.SearchFilterSource = data.SearchFilterSource;
             m_selectedContext.SegLogic = (IKeywordFilterService.LogicEnum)data.SegmentLogic;
             m_selectedContext.DocLogic = (IKeywordFilterService.LogicEnum)data.DocumentLogic;
-            string[] searchList = data.SearchList;
-            DrillDownModel.InitContext(data.NavigationHeader, data.NavigationKeyword, data.NavigationIsDoc, searchList);
-            CheckboxModel.InitContext(data.NavigationHeader, data.NavigationKeyword, data.NavigationIsDoc, searchList);
+            DrillDownModel.InitContext(data.NavigationHeader, data.NavigationKeyword, data.NavigationIsDoc, data.SearchList);
+            CheckboxModel.InitContext(data.NavigationHeader, data.NavigationKeyword, data.NavigationIsDoc, data.SearchList);
 
 
             if (!m_isInit)
