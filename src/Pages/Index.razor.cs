@@ -85,7 +85,7 @@ namespace KeywordFilterBlazor.Pages
                 // the drill-down's logic opens its page and gets the active starting keywords, any
                 // other value opens the checkbox page. The other model is still seeded but not as
                 // active.
-                if (m_isForDocument ? data.DocumentLogic == (ushort)FilterDrillDown.DEFAULT_LOGIC : data.SegmentLogic == (ushort)FilterDrillDown.DEFAULT_LOGIC)
+                if ((m_isForDocument ? data.DocumentLogic : data.SegmentLogic) == (ushort)FilterDrillDown.DEFAULT_LOGIC)
                 {
                     DrillDownModel.SetStartingKeywords(data.SelectedDocList, data.SelectedSegList, true, false);
                     CheckboxModel.SetStartingKeywords(data.SelectedDocList, data.SelectedSegList,false, false);
